@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class RuneBlockData
+{
+    public string blockText;
+    public Sprite runeSprite;
+}
