@@ -56,6 +56,8 @@ public class BookPageManager : MonoBehaviour
     // Заспавненные абзацы и их данные
     private List<TextMeshProUGUI> spawnedTexts = new List<TextMeshProUGUI>();
     private List<ObfuscatedTextData> currentPageTexts = new List<ObfuscatedTextData>();
+    // Данные каждого абзаца живут всю игру: шум и перенос в тетрадь не теряются при смене страницы
+    private Dictionary<PageBlock, ObfuscatedTextData> blockTexts = new Dictionary<PageBlock, ObfuscatedTextData>();
 
     void Start()
     {
@@ -77,11 +79,12 @@ public class BookPageManager : MonoBehaviour
         if (block == null || string.IsNullOrEmpty(block.text))
             return;
 
-        var tempData = new ObfuscatedTextData { original = block.text };
+        var tempData = new ObfuscatedTextData { original = block.text, rune = block.rune };
         if (tempData.revealThresholds == null || tempData.revealThresholds.Length != tempData.original.Length)
         {
             TextObfuscator.GenerateNoiseData(tempData);
         }
+        blockTexts[block] = tempData;
     }
 
     public void DisplayPage(int pageIndex)
@@ -108,13 +111,7 @@ public class BookPageManager : MonoBehaviour
         if (blockData == null || string.IsNullOrEmpty(blockData.text))
             return;
 
-        // Создаём ObfuscatedTextData для этого блока
-        ObfuscatedTextData textData = new ObfuscatedTextData
-        {
-            original = blockData.text,
-            rune = blockData.rune
-        };
-        TextObfuscator.GenerateNoiseData(textData);
+        ObfuscatedTextData textData = blockTexts[blockData];
         currentPageTexts.Add(textData);
 
         GameObject blockObj = Instantiate(blockPrefab, parent);
