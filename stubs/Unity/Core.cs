@@ -117,7 +117,6 @@ namespace UnityEngine
         }
 
         public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.GetEnumerator();
 
         public Vector3 InverseTransformPoint(Vector3 point)

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None, C, LeftBracket, RightBracket, LeftArrow, RightArrow }
+    public enum KeyCode { C, LeftBracket, RightBracket, LeftArrow, RightArrow }
 
     public static class Input
     {
