@@ -3,6 +3,7 @@
 // Destroy выполняется в конце кадра, а уничтоженный объект равен null, как в Unity.
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -29,20 +30,13 @@ namespace UnityEngine
             foreach (var component in original.components)
                 if (!(component is Transform))
                     copy.Add((Component)component.MemberwiseClone());
-            foreach (var child in original.transform.children.ToArray())
+            foreach (var child in original.transform.children)
                 Instantiate(child.gameObject, copy.transform);
             copy.transform.parent = parent;
             return copy;
         }
 
-        public static T FindObjectOfType<T>() where T : Component
-        {
-            foreach (var go in GameObject.all)
-                foreach (var component in go.components)
-                    if (component is T found)
-                        return found;
-            return null;
-        }
+        public static T FindObjectOfType<T>() where T : Component => GameObject.all.SelectMany(go => go.components).OfType<T>().FirstOrDefault();
     }
 
     public class GameObject : Object
@@ -190,15 +184,7 @@ namespace UnityEngine
             coroutines.Clear();
         }
 
-        private static List<MonoBehaviour> Behaviours()
-        {
-            var list = new List<MonoBehaviour>();
-            foreach (var go in GameObject.all)
-                foreach (var component in go.components)
-                    if (component is MonoBehaviour behaviour)
-                        list.Add(behaviour);
-            return list;
-        }
+        private static List<MonoBehaviour> Behaviours() => GameObject.all.SelectMany(go => go.components).OfType<MonoBehaviour>().ToList();
 
         private static void DestroyNow(Object obj)
         {
