@@ -12,8 +12,8 @@ using Xunit;
 
 public class RuneBookTests
 {
-    // Проходит Fehu: зигзаг у каждой ключевой точки, чтобы далёких от них точек было не больше maxBadRatio
-    private static readonly float[] FehuStroke = { 50, 90, 42, 90, 58, 90, 50, 90, 50, 50, 42, 50, 58, 50, 50, 50, 50, 10, 42, 10, 58, 10, 50, 10 };
+    // Проходит Fehu: прямая через его ключевые точки
+    private static readonly float[] FehuStroke = { 50, 90, 50, 10 };
 
     private readonly RuneBookScene scene = RuneBookScene.Build();
     private readonly StringWriter log = new StringWriter();
@@ -111,7 +111,7 @@ public class RuneBookTests
 
     [Theory]
     [InlineData(new float[] { 50, 90, 42, 90, 58, 90, 50, 90, 50, 50, 39, 50, 58, 50, 50, 50, 50, 10, 42, 10, 58, 10, 50, 10 })] // задевает запретную точку Fehu
-    [InlineData(new float[] { 50, 95, 50, 5 })] // все ключевые точки, но слишком много точек вдали от них
+    [InlineData(new float[] { 50, 90, 50, 10, 95, 10, 95, 95 })] // все ключевые точки, но слишком много точек вдали от их линии
     [InlineData(new float[] { 150, 150, 160, 160 })] // мимо бумаги
     public void StrokeBreakingARuleFails(float[] stroke)
     {

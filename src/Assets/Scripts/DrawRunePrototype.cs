@@ -192,13 +192,18 @@ public class DrawRunePrototype : MonoBehaviour
         foreach (var p in playerPoints)
         {
             bool isGood = false;
+            Vector2 from = keyPoints[0];
             foreach (var key in keyPoints)
             {
-                if (Vector2.Distance(p, key) <= keyPointThreshold)
+                // Хороша и точка на линии от предыдущей ключевой точки к этой
+                Vector2 segment = key - from;
+                float t = segment.sqrMagnitude > 0f ? Vector2.Dot(p - from, segment) / segment.sqrMagnitude : 0f;
+                if (Vector2.Distance(p, Vector2.Lerp(from, key, t)) <= keyPointThreshold)
                 {
                     isGood = true;
                     break;
                 }
+                from = key;
             }
             if (!isGood) badCount++;
         }
