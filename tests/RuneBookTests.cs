@@ -191,6 +191,12 @@ public class RuneBookTests
         Assert.Equal(scene.cameraController.verticalPose.position, cam.position);
         Assert.Equal(CursorLockMode.None, Cursor.lockState);
         Assert.True(Cursor.visible);
+        // Поза, смотрящая вверх: eulerAngles.x = 340, и pitch не должен прыгнуть к pitchMax
+        scene.cameraController.freeLookPose.rotation = Quaternion.Euler(-20, 0, 0);
+        scene.Press(KeyCode.C);
+        scene.Wait(60);
+        scene.Look(0, 0);
+        Assert.Equal(340f, cam.rotation.eulerAngles.x, 2);
     }
 
     [Fact]
