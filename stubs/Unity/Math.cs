@@ -82,6 +82,11 @@ namespace UnityEngine
         public static float Sqrt(float f) => System.MathF.Sqrt(f);
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
         public static float Clamp01(float value) => Clamp(value, 0f, 1f);
+        public static float DeltaAngle(float current, float target)
+        {
+            float delta = (target - current) % 360f;
+            return delta > 180f ? delta - 360f : delta < -180f ? delta + 360f : delta;
+        }
         public static int CeilToInt(float f) => (int)System.MathF.Ceiling(f);
     }
 

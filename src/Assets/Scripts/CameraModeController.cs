@@ -139,7 +139,7 @@ public class CameraModeController : MonoBehaviour
         {
             Vector3 euler = targetRot.eulerAngles;
             yaw = euler.y;
-            pitch = euler.x > 180f ? euler.x - 360f : euler.x; // eulerAngles даёт 0..360, а pitch ограничен pitchMin..pitchMax
+            pitch = Mathf.DeltaAngle(0f, euler.x); // eulerAngles даёт 0..360, а pitchMin..pitchMax считаются в -180..180
             isFreeLooking = true;
             if (lockCursorInFreeLook)
             {
@@ -167,7 +167,7 @@ public class CameraModeController : MonoBehaviour
         {
             Vector3 euler = pose.rotation.eulerAngles;
             yaw = euler.y;
-            pitch = euler.x > 180f ? euler.x - 360f : euler.x; // eulerAngles даёт 0..360, а pitch ограничен pitchMin..pitchMax
+            pitch = Mathf.DeltaAngle(0f, euler.x); // eulerAngles даёт 0..360, а pitchMin..pitchMax считаются в -180..180
             isFreeLooking = true;
             if (lockCursorInFreeLook)
             {
