@@ -49,7 +49,7 @@ public class JournalManager : MonoBehaviour
         }
 
         // Правая страница: записи 2,3
-        for (int i = 2; i < 4; i++)
+        for (int i = 2; i < ENTRIES_PER_PAGE; i++)
         {
             int idx = start + i;
             if (idx < allEntries.Count)
