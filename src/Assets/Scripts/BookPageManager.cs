@@ -79,12 +79,12 @@ public class BookPageManager : MonoBehaviour
         if (block == null || string.IsNullOrEmpty(block.text))
             return;
 
-        var tempData = new ObfuscatedTextData { original = block.text, rune = block.rune };
-        if (tempData.revealThresholds == null || tempData.revealThresholds.Length != tempData.original.Length)
+        var textData = new ObfuscatedTextData { original = block.text, rune = block.rune };
+        if (textData.revealThresholds == null || textData.revealThresholds.Length != textData.original.Length)
         {
-            TextObfuscator.GenerateNoiseData(tempData);
+            TextObfuscator.GenerateNoiseData(textData);
         }
-        blockTexts[block] = tempData;
+        blockTexts[block] = textData;
     }
 
     public void DisplayPage(int pageIndex)
