@@ -110,7 +110,7 @@ public class RuneBookTests
     }
 
     [Theory]
-    [InlineData(new float[] { 50, 90, 42, 90, 58, 90, 50, 90, 50, 50, 39, 50, 58, 50, 50, 50, 50, 10, 42, 10, 58, 10, 50, 10 })] // задевает запретную точку Fehu
+    [InlineData(new float[] { 50, 90, 50, 50, 39, 50, 50, 50, 50, 10 })] // прямая Fehu с заходом в его запретную точку
     [InlineData(new float[] { 50, 90, 50, 10, 95, 10, 95, 95 })] // все ключевые точки, но слишком много точек вдали от их линии
     [InlineData(new float[] { 150, 150, 160, 160 })] // мимо бумаги
     public void StrokeBreakingARuleFails(float[] stroke)
